@@ -1,0 +1,16 @@
+namespace ParkingGame.Cameras
+{
+	public enum RelativeCameraPosition
+	{
+		Back,
+		Center,
+		Front,
+		Right,
+		Left
+	}
+
+	public enum CameraType
+	{
+		Outside
+	}
+}

@@ -1,0 +1,7 @@
+public enum StripAnimState
+{
+	isClosed,
+	isOpening,
+	isOpen,
+	isClosing
+}
