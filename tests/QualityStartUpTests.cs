@@ -15,7 +15,7 @@ public class QualityStartUpTests : GameTest
 	[Fact]
 	public void StartUpReadsTheRemoteValuesAndSavesTheFirstQuality()
 	{
-		Environment.SetEnvironmentVariable("UNITY_SYSTEM_MEMORY_SIZE", "1024");
+		Environment.SetEnvironmentVariable("UNITY_SYSTEM_MEMORY_SIZE", "1450");
 		Remote("RAM_MEMORY_TO_SLOW_PERFORMANCE=1500\nMIN_FPS_TO_CHANGE_QUALITY=40");
 		bool raised = false;
 		ApplicationInitialization.InitializedEvent += () => raised = true;
