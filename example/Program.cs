@@ -108,8 +108,8 @@ public static class Program
 		Console.WriteLine(string.Join(" ", carRecorder.Records.Where(r => r.FrameTime >= 0).OrderBy(r => r.FrameTime)
 			.Where((r, i) => i % 2 == 0).Select(r => string.Format("{0:F2}:{1:F2}", r.FrameTime, r.bodyPositionZ))));
 		recorder.StartReplay();
-		Console.WriteLine("replay from t={0:F2} (records every {1} s)", Math.Max(0, Time.timeSinceLevelLoad - recorder.bufferLengthSeconds), carRecorder.recordInterval);
 		float replayTime = Math.Max(0, Time.timeSinceLevelLoad - recorder.bufferLengthSeconds);
+		Console.WriteLine("replay from t={0:F2} (records every {1} s)", replayTime, carRecorder.recordInterval);
 		while (recorder.State == GameStateRecorder.RecorderState.Replaying)
 		{
 			Frames(1);
