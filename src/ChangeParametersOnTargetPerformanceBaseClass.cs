@@ -18,7 +18,7 @@ public abstract class ChangeParametersOnTargetPerformanceBaseClass : MonoBehavio
 		DevicePerformance.Instance.PerformanceClassChanged += this.ApplyParameters;
 	}
 
-	private void ApplyParameters()
+	protected void ApplyParameters()
 	{
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		if (localParameters.classParams != null)

@@ -109,6 +109,8 @@ public class ChangeShadersOnTargetPerformance : ChangeParametersOnTargetPerforma
 
     private void OnDestroy()
     {
+        UnitySceneManager.LoadSceneFinished -= this.HandleLoadSceneFinished;
+        Performance.DevicePerformance.Instance.PerformanceClassChanged -= this.ApplyParameters;
         if (ParkingGame.Gameplay.GameManager.Instance != null)
         {
             ParkingGame.Gameplay.GameManager.Instance.LevelLoaded -= this.HandleLevelLoaded;

@@ -112,10 +112,9 @@ public class EntryStripAnimator : MonoBehaviour
     {
         if (collider.gameObject.layer == vehicleLayer || collider.gameObject.layer == trafficCarLayer)
         {
-            if (!cantClose)
-            {
-                CloseStrip();
-            }
+            // The car has left, so it no longer blocks the close.
+            cantClose = false;
+            CloseStrip();
         }
     }
 

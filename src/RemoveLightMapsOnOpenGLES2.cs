@@ -19,11 +19,11 @@ public class RemoveLightMapsOnOpenGLES2 : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears baked lightmaps from every renderer when the graphics version string holds "2.0".
+	/// Clears baked lightmaps from every renderer when the graphics version string holds "OpenGL ES 2.0".
 	/// </summary>
 	private void RemoveLightMapsOnOGL2()
 	{
-		if(SystemInfo.graphicsDeviceVersion.IndexOf("2.0") != -1)
+		if(SystemInfo.graphicsDeviceVersion.IndexOf("OpenGL ES 2.0") != -1)
 		{
 			Debug.Log("------------------------- DEACTIVATE");
 			Renderer[] renderers = (Renderer[])FindObjectsOfType(typeof(Renderer));

@@ -72,6 +72,19 @@ public class EntryStripTests : GameTest
 		Assert.Equal(opens, Angle > 10);
 	}
 
+	/// <summary>
+	/// The car stays past the close set for 2 s after the strip opened and leaves during the close's 2 s wait.
+	/// </summary>
+	[Fact]
+	public void CarLeavingWhileTheCloseWaitsClosesIt()
+	{
+		Drive("OnTriggerEnter", 0, 1);
+		Drive("OnTriggerStay", 0, 46);
+		Drive("OnTriggerExit", 4, 1);
+		Drive(null, 4, 60);
+		Assert.Equal(0, Angle, 0);
+	}
+
 	[Fact]
 	public void CarStayingInsideKeepsItOpen()
 	{

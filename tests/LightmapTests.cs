@@ -8,6 +8,7 @@ public class LightmapTests : GameTest
 	[Theory]
 	[InlineData("OpenGL ES 2.0", -1)]
 	[InlineData("OpenGL ES 3.0", 3)]
+	[InlineData("Direct3D 12.0 [level 12.1]", 3)]
 	public void LevelLoadedClearsTheLightmapsOnlyOnOpenGLES2(string version, int lightmapIndex)
 	{
 		Environment.SetEnvironmentVariable("UNITY_GRAPHICS_DEVICE_VERSION", version);

@@ -28,12 +28,12 @@ public class QualityStartUpTests : GameTest
 	}
 
 	[Fact]
-	public void EmptyRemoteValueKeepsTheStandardOneAndUnparsableGivesZero()
+	public void EmptyOrUnparsableRemoteValueKeepsTheStandardOne()
 	{
 		Remote("MIN_FPS_TO_CHANGE_QUALITY=\nRAM_MEMORY_TO_MEDIUM_PERFORMANCE=lots");
 		AndroidQualityChangeManager quality = Start();
 		Assert.Equal(35, quality.minFPSToChangeQuality);
-		Assert.Equal(0, quality.RAM_MemoryToMediumPerformance);
+		Assert.Equal(2200, quality.RAM_MemoryToMediumPerformance);
 		Assert.Equal(4, PlayerPrefs.GetInt("QualitySelected", -1));
 	}
 

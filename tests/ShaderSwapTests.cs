@@ -85,6 +85,21 @@ public class ShaderSwapTests : GameTest
 	}
 
 	[Fact]
+	public void DestroyedSwapperNoLongerSwaps()
+	{
+		Material menuMaterial = Start(Mode.Fade, Entry(Mode.Fade, "Fast", DevicePerformanceClass.VeryFast), Entry(Mode.Fade, "Medium", DevicePerformanceClass.Medium));
+		UnitySceneManager.LoadScene("menu");
+		UnityEngine.Object.Destroy(((ChangeShadersOnTargetPerformance)UnityEngine.Object.FindObjectsOfType(typeof(ChangeShadersOnTargetPerformance))[0]).gameObject);
+		Material material = new Material(Shader.Find("Standard"));
+		material.SetFloat("_Mode", (float)Mode.Fade);
+		new GameObject("next scene").AddComponent<Renderer>().sharedMaterials = new[] { material };
+		UnitySceneManager.LoadScene("menu");
+		Assert.Equal("Standard", material.shader.name);
+		DevicePerformance.Instance.SetPerformanceClass(DevicePerformanceClass.Medium);
+		Assert.Equal("Fast", menuMaterial.shader.name);
+	}
+
+	[Fact]
 	public void NothingIsSwappedWhenNoEntryMatches()
 	{
 		Material material = Start(Mode.Fade, Entry(Mode.Fade, "Slow", DevicePerformanceClass.Slow), Entry(Mode.Opaque, "Fast", DevicePerformanceClass.VeryFast));

@@ -144,11 +144,13 @@ namespace AndroidTools
 		private float ReadFloatParameter(string parameterName, float startValue)
 		{
 			float result = startValue;
-			// An empty remote value keeps the start value; a failed TryParse writes 0, not the
-			// start value.
+			// An empty or unreadable remote value keeps the start value.
 			if(PluginManager.GetRemoteParameter(parameterName) != string.Empty)
 			{
-				float.TryParse(PluginManager.GetRemoteParameter(parameterName), out result);
+				if(!float.TryParse(PluginManager.GetRemoteParameter(parameterName), out result))
+				{
+					result = startValue;
+				}
 			}
 			return result;
 		}
@@ -158,7 +160,10 @@ namespace AndroidTools
 			int result = startValue;
 			if(PluginManager.GetRemoteParameter(parameterName) != string.Empty)
 			{
-				int.TryParse(PluginManager.GetRemoteParameter(parameterName), out result);
+				if(!int.TryParse(PluginManager.GetRemoteParameter(parameterName), out result))
+				{
+					result = startValue;
+				}
 			}
 			return result;
 		}
