@@ -16,10 +16,10 @@ public class CameraTypes
     private ParkingGame.Cameras.RelativeCameraPosition currentPosition;
     private ParkingGame.Cameras.CameraType currentType;
 
-    public CameraTypes(ParkingGame.Cameras.RelativeCameraPosition a, ParkingGame.Cameras.CameraType b)
+    public CameraTypes(ParkingGame.Cameras.RelativeCameraPosition position, ParkingGame.Cameras.CameraType type)
     {
-        this.currentPosition = a;
-        this.currentType = b;
+        this.currentPosition = position;
+        this.currentType = type;
     }
 
     /// <summary>Type </summary>
