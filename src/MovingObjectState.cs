@@ -87,7 +87,7 @@ public class MovingObjectStateRecorder : IntervalFrameRecorder<MovingObjectState
 	}
 	#endregion
 
-	#region AbstractFrameRecorder implementation
+	#region IntervalFrameRecorder implementation
 	public override MovingObjectStateRecord[] Records {
 		get {
 			return this.movingObjectState.records;
@@ -100,19 +100,19 @@ public class MovingObjectStateRecorder : IntervalFrameRecorder<MovingObjectState
 	/// </summary>
 	protected override void Awake ()
 	{
-		StartCoroutine("WaitForGameManager");
+		StartCoroutine("WaitForGameStateRecorder");
 	}
 
-	private IEnumerator WaitForGameManager()
+	private IEnumerator WaitForGameStateRecorder()
 	{
 		while(GameStateRecorder.Instance == null)
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		this.GameManager_Instance_LevelLoaded();
+		this.InitRecording();
 	}
 
-	private void GameManager_Instance_LevelLoaded()
+	private void InitRecording()
 	{
 		if(GameStateRecorder.Instance != null && GameStateRecorder.Instance.RecordingEnabled)
 		{
@@ -121,7 +121,7 @@ public class MovingObjectStateRecorder : IntervalFrameRecorder<MovingObjectState
 		}
 	}
 
-	#region implemented abstract members of AbstractFrameRecorder
+	#region implemented abstract members of IntervalFrameRecorder
 	public override void InitObject (float bufferLengthSeconds)
 	{
 		base.InitObject(bufferLengthSeconds);
