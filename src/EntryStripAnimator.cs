@@ -134,12 +134,12 @@ public class EntryStripAnimator : MonoBehaviour
     IEnumerator StripOpen()
     {
         this.animState = StripAnimState.isOpening;
-        float time1 = Time.timeSinceLevelLoad;
+        float startTime = Time.timeSinceLevelLoad;
         // For the player vehicle, waits until speed is at most 0.22 or 15 seconds have passed
         // before opening.
         if (this.isVehicle == true)
         {
-            while (GameManager.Instance.Vehicle.Velocity > 0.22f && (Time.timeSinceLevelLoad - time1) < 15)
+            while (GameManager.Instance.Vehicle.Velocity > 0.22f && (Time.timeSinceLevelLoad - startTime) < 15)
             {
                 yield return new WaitForEndOfFrame();
             }
