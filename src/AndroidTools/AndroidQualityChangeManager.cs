@@ -122,18 +122,18 @@ namespace AndroidTools
 		private void DevicePerformanceInitialized()
 		{
 			Performance.DevicePerformance.Instance.PerformanceInitialized -= this.DevicePerformanceInitialized;
-			// -1 means nothing saved yet; the default is 0 for Slow or slower and 4 otherwise, and
-			// is stored at once.
+			// -1 means nothing saved yet; the default is VerySlow for Slow or slower and VeryFast
+			// otherwise, and is stored at once.
 			currentQuality = PlayerPrefs.GetInt(QualitySelected, -1);
 			if(currentQuality == -1)
 			{
 				if(Performance.DevicePerformance.Instance.ClassSlowerEqual(Performance.DevicePerformanceClass.Slow))
 				{
-					currentQuality = 0;
+					currentQuality = (int)Performance.DevicePerformanceClass.VerySlow;
 				}
 				else
 				{
-					currentQuality = 4;
+					currentQuality = (int)Performance.DevicePerformanceClass.VeryFast;
 				}
 				PlayerPrefs.SetInt(QualitySelected, currentQuality);
 			}
@@ -183,7 +183,7 @@ namespace AndroidTools
 
         internal FirstRunState GetFirstRunState()
         {
-            return (FirstRunState)PlayerPrefs.GetInt(stringFirstRunFPSCheck, 0);
+            return (FirstRunState)PlayerPrefs.GetInt(stringFirstRunFPSCheck, (int)FirstRunState.FirstRun);
         }
 
         internal void ChangeFirstRunState(FirstRunState state)
